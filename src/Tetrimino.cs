@@ -29,6 +29,7 @@ public class Tetrimino : MonoBehaviour
     private float move_time; 
     private float fall_time;
     private bool lock_flag; 
+    private bool locked;  // Set by LockBlock and Hold; nothing else in that Update acts on the piece.
 
     private float time;
     void Start()
@@ -107,6 +108,7 @@ public class Tetrimino : MonoBehaviour
             fall_time = 0;
             Fall();
         }
+        if (locked) return;
         
         
 
@@ -116,11 +118,13 @@ public class Tetrimino : MonoBehaviour
             lock_time = 0;
             LockBlock();
         }
+        if (locked) return;
         
         // Holding is allowed once until the next lock, which sets hold_flag back to true.
         if(Input.GetKeyDown(KeyCode.C) || Input.GetKeyDown(KeyCode.LeftShift)){
             if(game_Manager.hold_flag){Hold();}
         }
+        if (locked) return;
         this.transform.position=
         new Vector2((pos.x*32-(block_grid.Count/4^1)*16-96),
             (288-pos.y*32-(block_grid.Count/4^1)*16));
@@ -140,6 +144,7 @@ public class Tetrimino : MonoBehaviour
             pos = fastPos;
             // Hard drop locks at once, with no lock delay.
             LockBlock();
+            if (locked) return;
         }
 
         //旋轉
@@ -346,12 +351,14 @@ public class Tetrimino : MonoBehaviour
             //產生新的Tetrimino
             next_Tetrimino.Spawn();
             Destroy(gameObject);
+            locked = true;
 
             
         }
     }
 
     private void Hold(){
+        locked = true;
         game_Manager.hold_flag = false;
         //交換
         int temp=hold.type; 
