@@ -43,6 +43,7 @@ public class Tetrimino : MonoBehaviour
         board = FindFirstObjectByType<Board>();
         next_Tetrimino = FindFirstObjectByType<Next_Tetrimino>();
         hold = FindFirstObjectByType<Hold>();
+        Clone_Folder = FindFirstObjectByType<Tetrimino_Spawner>().Clone_Folder;
         lock_delay = 0.5f;  // 着地後的休息時間（秒）
         move_delay = 0.1f;  // 移动方块的时间间隔，单位：秒
         // Fall interval in seconds; level 1 gives 1.5, level 6 gives 0.75.
