@@ -94,7 +94,7 @@ public class Board : MonoBehaviour
             foreach (GameObject cell in grid[y])  // 更新每一列的棋子
             {
                 // 將每個棋子下移一格，這樣它們就會佔據被消除列的空間
-                cell.transform.position = new Vector2(cell.transform.position.x, cell.transform.position.y -32 );
+                cell.transform.position = new Vector2(cell.transform.position.x, cell.transform.position.y - cellSize);
             }
         }
 
