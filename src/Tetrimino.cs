@@ -373,7 +373,7 @@ public class Tetrimino : MonoBehaviour
             Vector3 spawnPosition = new Vector3(0, 0, 0);
             // Spawns the previously held piece at the origin as a new object; the current one is
             // then destroyed.
-            GameObject obj = Instantiate(data.prefabs[tetrimino_type],spawnPosition,quaternion.identity,Clone_Folder);
+            Instantiate(data.prefabs[tetrimino_type],spawnPosition,quaternion.identity,Clone_Folder);
         }
         else{
             

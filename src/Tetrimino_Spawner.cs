@@ -33,7 +33,7 @@ public class Tetrimino_Spawner : MonoBehaviour
         // Bad indices only log a warning, so no piece is spawned.
         if (index >= 0 && index < prefabs.Count)
         {
-            GameObject obj = Instantiate(prefabs[index], position, Quaternion.identity,Clone_Folder);
+            Instantiate(prefabs[index], position, Quaternion.identity,Clone_Folder);
         }
         else
         {
